@@ -59,7 +59,7 @@ namespace LanroTix
             // created and every control becomes a no-op.
             TBErrorCode ret = AmbiArrayCore.init();
 
-            if(ret != TBErrorCode.TB_ERR_NO_ERROR)
+            if(ret != TBErrorCode.MIVEFEN_E_SUCCESS)
             {
                 Debug.LogError("Error loading 3Dception Ambi Array on '" + gameObject.name + "' (" + Utils.TBErrorCodeToString(ret) + ")");
                 AmbiArrayCore = null;

@@ -9,11 +9,11 @@ namespace LanroTix
     {
         /// <summary>
         /// Destroys the engine when this object goes away, but only if the chosen mode is
-        /// OnSceneDestroy.
+        /// OnDestroy.
         /// </summary>
         private void OnDestroy()
         {
-            if(_destroyType == MIVEFENDestroy.OnSceneDestroy)
+            if(_destroyType == MIVEFENDestroy.OnDestroy)
             {
                 TBEngine.destroy();
             }

@@ -90,7 +90,7 @@ namespace LanroTix
 			tbSource = new TBSource();
 			
 			TBErrorCode eInitStatus = tbSource.init();
-			if (eInitStatus == TBErrorCode.NO_ERROR)
+			if (eInitStatus == TBErrorCode.MIVEFEN_E_SUCCESS)
 			{
 				bIsSourceReady = true;
 			}

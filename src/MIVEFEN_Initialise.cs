@@ -66,7 +66,7 @@ namespace LanroTix
           {
               Debug.LogWarning ("3Dception: " + Utils.TBErrorCodeToString(err));
           }
-          else if(err != TBErrorCode.MIVEFEN_SUCCESS)
+          else if(err != TBErrorCode.MIVEFEN_E_SUCCESS)
           {
               Debug.LogError ("Error initialising 3Dception: " + Utils.TBErrorCodeToString(err));
           }

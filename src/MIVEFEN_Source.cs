@@ -116,6 +116,7 @@ namespace LanroTix
                 mivefen_ins.sourcePannerType = _sourcePannerType;
                 mivefen_ins.roomPannerType = _roomPannerType;
                 mivefen_ins.dopplerIntensity = _dopplerIntensity;
+                mivefen_ins.selectChannel = _channelSelect;
                 // Goes through the property so the mode is also mapped and sent to the native
                 // source.
                 this.attenuationMode = _attenMode;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Runtime.InteropServices;
 
 namespace LanroTix
 {
@@ -61,6 +62,24 @@ namespace LanroTix
 		MIVEFEN_E_LICENSE_VALID = 0,
 		MIVEFEN_E_LICENSE_INVALID = -1,
 		MIVEFEN_E_LICENSE_TIMEOUT = -2
+	};
+
+	/// <summary>
+	/// Passed by value to the native engine, so the layout must stay x, y, z.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct TBVector {
+		public float x;
+		public float y;
+		public float z;
+	};
+
+	/// <summary>
+	/// A room's settings as the native room manager takes them.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct TBRoomProperties {
+		public TBRoomPresets preset;
 	};
 
 	public enum MIVEFEN_HRTF {

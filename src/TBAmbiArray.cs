@@ -34,7 +34,7 @@ namespace LanroTix
         }
 
         /// <summary>
-        /// Must succeed before any process call. A result other than TB_ERR_NO_ERROR means the
+        /// Must succeed before any process call. A result other than MIVEFEN_E_SUCCESS means the
         /// native array is not usable.
         /// </summary>
         public TBErrorCode init()

@@ -11,7 +11,7 @@ namespace LanroTix
     public class TBEngine
     {
         //Initiate the 3Dception core @ fSampleRate with maximum audio buffer size of uMaxBlockSize
-        //Returns TB_ERR_NO_ERROR otherwise an error code indicates issue loading or initialising the core plugin
+        //Returns MIVEFEN_E_SUCCESS otherwise an error code indicates issue loading or initialising the core plugin
         public static TBErrorCode init(float fSampleRate, uint uMaxBlockSize)
         {
             if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -342,7 +342,7 @@ namespace LanroTix
             static private extern string TBEngine_getVersionHash_();
 
             //Initiate the 3Dception core @ fSampleRate with maximum audio buffer size of uMaxBlockSize
-            //Returns TB_ERR_NO_ERROR otherwise an error code indicates issue loading or initialising the core plugin
+            //Returns MIVEFEN_E_SUCCESS otherwise an error code indicates issue loading or initialising the core plugin
             public static TBErrorCode init(float fSampleRate, uint uMaxBlockSize)
             {
                 // The return value is passed straight through, so callers should check it the same
