@@ -4,7 +4,6 @@ namespace LanroTix
 {
     // ----------------------------------------------------------------------
     /// MIVEFEN Room Properties
-    [AddComponentMenu("3Dception/3Dception Room Properties")]
     public class MIVEFEN_RoomProperties : MonoBehaviour
     {
         /// <summary>
