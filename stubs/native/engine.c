@@ -26,7 +26,8 @@ static int initialised, roomsOn;
 static float worldScale = 1, speedOfSound;
 static TBVector listenerPos, listenerForward = { 0, 0, 1 }, listenerUp = { 0, 1, 0 };
 static Source *sources;
-static Room rooms[64];
+#define MAX_ROOMS 64
+static Room rooms[MAX_ROOMS];
 
 static TBVector sub(TBVector a, TBVector b) { TBVector v = { a.x - b.x, a.y - b.y, a.z - b.z }; return v; }
 static float dot(TBVector a, TBVector b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
@@ -172,14 +173,14 @@ void TBSource_processNChannel(Source *s, const float *in, float *out, unsigned l
 /* Rooms */
 static Room *findRoom(int id)
 {
-    for (int i = 0; i < 64; i++)
+    for (int i = 0; i < MAX_ROOMS; i++)
         if (rooms[i].used && rooms[i].id == id) return &rooms[i];
     return NULL;
 }
 void TBRoomMan_init(void) { memset(rooms, 0, sizeof rooms); roomsOn = 1; }
 void TBRoomMan_addRoom(int id)
 {
-    for (int i = 0; i < 64; i++)
+    for (int i = 0; i < MAX_ROOMS; i++)
         if (!rooms[i].used) { memset(&rooms[i], 0, sizeof rooms[i]); rooms[i].used = 1; rooms[i].id = id; return; }
 }
 void TBRoomMan_removeRoom(int id)
@@ -209,7 +210,7 @@ void TBRoomMan_update(void)
     for (Source *s = sources; s; s = s->next) {
         if (!s->autoDetect) continue;
         s->autoRoom = 0;
-        for (int i = 0; i < 64 && !s->autoRoom; i++) {
+        for (int i = 0; i < MAX_ROOMS && !s->autoRoom; i++) {
             Room *r = &rooms[i];
             if (r->used && fabsf(s->pos.x - r->centre.x) <= r->scale.x / 2 && fabsf(s->pos.y - r->centre.y) <= r->scale.y / 2
                 && fabsf(s->pos.z - r->centre.z) <= r->scale.z / 2)
@@ -236,9 +237,10 @@ void TBAmbiArray_processWx(AmbiArray *a, float *wx, unsigned length)
 void TBAmbiArray_updateFieldOrientation(AmbiArray *a) { a->theta = atan2f(listenerForward.x, listenerForward.z); }
 void TBAmbiArray_processYz(AmbiArray *a, const float *yz, float *out, unsigned length)
 {
+    float cosTheta = cosf(a->theta), sinTheta = sinf(a->theta);
     for (unsigned i = 0; i + 1 < length; i += 2) {
         float w = i + 1 < a->length ? a->wx[i] : 0, x = i + 1 < a->length ? a->wx[i + 1] : 0;
-        float s = yz[i] * cosf(a->theta) + x * sinf(a->theta);
+        float s = yz[i] * cosTheta + x * sinTheta;
         out[i] = 0.5f * (w + s);
         out[i + 1] = 0.5f * (w - s);
     }
