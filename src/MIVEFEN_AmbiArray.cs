@@ -146,8 +146,7 @@ namespace LanroTix
 
         /// <summary>
         /// A spatialBlend and dopplerLevel of 0 keep Unity from spatialising or pitch-shifting the
-        /// B-format channels, because the native core renders the field itself. Loop is forced on
-        /// whatever _loop says.
+        /// B-format channels, because the native core renders the field itself.
         /// </summary>
         void initSourceParams(ref AudioSource source)
         {
@@ -159,7 +158,7 @@ namespace LanroTix
             source.mute = _mute;
             source.volume = _volume;
             source.pitch = _pitch;
-            source.loop = true;
+            source.loop = _loop;
         }
 
         void OnDisable()

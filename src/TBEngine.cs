@@ -164,8 +164,8 @@ namespace LanroTix
         //Obtains the hash value for the current version of the integration environment
         public static string getVersionHash()
         {
-            // The returned char pointer is marshalled into a managed string by the default
-            // DllImport string return handling.
+            // The returned char pointer belongs to the library; it is copied into a managed
+            // string and never freed here.
             if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 return TBEngine_ios.getVersionHash();
@@ -217,10 +217,11 @@ namespace LanroTix
             static private extern int TBEngine_getVersionDate();
 
             /// <summary>
-            /// The string return relies on default marshalling of the native char pointer.
+            /// The native char pointer is returned as is, so the marshaller does not free a buffer
+            /// the library owns.
             /// </summary>
             [DllImport (DLL_NAME, EntryPoint = "TBEngine_getVersionHash")]
-            static private extern string TBEngine_getVersionHash();
+            static private extern IntPtr TBEngine_getVersionHash();
 
             [DllImport (DLL_NAME, EntryPoint = "TBEngine_setWorldScale")]
             static private extern void TBEngine_setWorldScale(float fWorldScaleInMetres);
@@ -281,7 +282,7 @@ namespace LanroTix
             }
             public static string getVersionHash()
             {
-                return TBEngine_getVersionHash();
+                return Marshal.PtrToStringAnsi(TBEngine_getVersionHash());
             }
             
         }
@@ -336,10 +337,10 @@ namespace LanroTix
             static private extern int TBEngine_getVersionDate_ ();
 
             /// <summary>
-            /// The same default string marshalling applies here as in the iOS binding.
+            /// Returned as a pointer, as in the iOS binding.
             /// </summary>
             [DllImport (DLL_NAME, EntryPoint = "TBEngine_getVersionHash")]
-            static private extern string TBEngine_getVersionHash_();
+            static private extern IntPtr TBEngine_getVersionHash_();
 
             //Initiate the 3Dception core @ fSampleRate with maximum audio buffer size of uMaxBlockSize
             //Returns MIVEFEN_E_SUCCESS otherwise an error code indicates issue loading or initialising the core plugin
@@ -406,7 +407,7 @@ namespace LanroTix
             }
             public static string getVersionHash()
             {
-                return TBEngine_getVersionHash_();
+                return Marshal.PtrToStringAnsi(TBEngine_getVersionHash_());
             }
         }
         #endregion

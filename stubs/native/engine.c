@@ -65,16 +65,18 @@ int TBEngine_getVersionDate(void)
     char month[4] = { date[0], date[1], date[2], 0 };
     return atoi(date + 7) * 10000 + (int)((strstr(months, month) - months) / 3 + 1) * 100 + atoi(date + 4);
 }
-/* FNV-1a of the version and date; the runtime frees the returned string. */
+/* FNV-1a of the version and date, in one buffer that the library keeps and the caller only reads. */
 char *TBEngine_getVersionHash(void)
 {
+    static char *kept;
     char text[32], hash[9];
+    if (kept) return kept;
     unsigned h = 2166136261u;
     snprintf(text, sizeof text, "%d.%d.%d-%d", TBEngine_getVersionMajor(), TBEngine_getVersionMinor(),
              TBEngine_getVersionPatch(), TBEngine_getVersionDate());
     for (char *c = text; *c; c++) h = (h ^ (unsigned char)*c) * 16777619u;
     snprintf(hash, sizeof hash, "%08x", h);
-    return strdup(hash);
+    return kept = strdup(hash);
 }
 
 /* Sources */

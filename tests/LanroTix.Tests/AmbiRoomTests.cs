@@ -16,6 +16,7 @@ namespace LanroTix.Tests
             AudioClip wx = new AudioClip(), yz = new AudioClip();
             array.clipWX = wx;
             array.clipYZ = yz;
+            array.loop = false;
             go.SetActive(true);
 
             GameObject wxChild = go.GetComponentInChildren<MIVEFEN_AmbiFilterWX>().gameObject;
@@ -24,6 +25,7 @@ namespace LanroTix.Tests
             Assert.Same(wx, wxSource.clip);
             Assert.Same(yz, yzSource.clip);
             Assert.True(wxSource.isPlaying && yzSource.isPlaying);
+            Assert.False(wxSource.loop || yzSource.loop);
             Assert.Equal(HideFlags.HideInHierarchy, wxChild.hideFlags);
 
             go.SendMessage("Update");

@@ -95,6 +95,7 @@ namespace LanroTix.Tests
             Assert.Equal(MIVEFEN_CONSTANTS.EXPECTED_CORE_VERSION, version);
             Assert.Matches("^20[0-9]{6}$", TBEngine.getVersionDate().ToString());
             Assert.NotEmpty(TBEngine.getVersionHash());
+            Assert.Equal(TBEngine.getVersionHash(), TBEngine.getVersionHash());
             Assert.Equal(TBLicenceCheck.MIVEFEN_E_LICENSE_INVALID, TBEngine.getLicenseStatus());
             Assert.Equal(TBLicenceCheck.MIVEFEN_E_LICENSE_INVALID, TBEngine.getLicenseType());
         }
