@@ -42,6 +42,8 @@ namespace LanroTix
         private MIVEFEN_AmbiFilterYZ Ambi_YZ;
 
         TBAmbiArray AmbiArrayCore;
+        // Held by the filters' audio callbacks and by OnDestroy, so no core is freed mid-block.
+        internal static readonly object audioLock = new object();
 
         #region Setup
 
@@ -132,12 +134,15 @@ namespace LanroTix
 
         public void OnDestroy()
         {
-            // Clearing the core after destroy stops a second destroy on it. The filters still hold
-            // their own references to the same object.
+            // Clearing the core after destroy stops a second destroy on it, and the filters' copies
+            // are cleared with it.
+            lock (audioLock)
             if(AmbiArrayCore != null)
             {
                 AmbiArrayCore.destroy();
                 AmbiArrayCore = null;
+                Ambi_WX.setAmbiCore(ref AmbiArrayCore);
+                Ambi_YZ.setAmbiCore(ref AmbiArrayCore);
             }
         }
         #endregion

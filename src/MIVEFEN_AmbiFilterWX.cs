@@ -26,6 +26,7 @@ namespace LanroTix
         // Called upon audio buffer read
         void OnAudioFilterRead(float[] data, int channels)
         {
+            lock (MIVEFEN_AmbiArray.audioLock)
             if(ArrayCore != null)
             {
                 // Length is the interleaved float count (frames × channels), not the frame count.

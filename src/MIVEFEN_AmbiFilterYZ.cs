@@ -26,6 +26,7 @@ namespace LanroTix
         // Called upon audio buffer read
         void OnAudioFilterRead(float[] data, int channels)
         {
+            lock (MIVEFEN_AmbiArray.audioLock)
             if (ArrayCore != null)
             {
                 // Input and output share one array, so the native call overwrites the YZ samples

@@ -60,6 +60,8 @@ namespace LanroTix
 		
 		TBSource tbSource;
 		bool bIsSourceReady;
+		// Held by the audio callback and by OnDestroy, so the native source is never freed mid-block.
+		readonly object audioLock = new object();
 
 		private AudioSource audioSource;
 
@@ -105,9 +107,9 @@ namespace LanroTix
 				tbSource.toggleRoom(_roomToggle);
 				tbSource.toggleDoppler(_dopplerToggle);
 				
-				if (_erRoomObject != null)
+				// An object with no MIVEFEN_RoomProperties component assigns no room.
+				if (_erRoomObject != null && _erRoomObject.GetComponent<MIVEFEN_RoomProperties>() != null)
 				{
-					// This throws if the assigned object has no MIVEFEN_RoomProperties component.
 					_roomObjectId = _erRoomObject.GetComponent<MIVEFEN_RoomProperties>().GetInstanceID();
 				}
 				
@@ -189,6 +191,7 @@ namespace LanroTix
 		/// </summary>
 		void OnAudioFilterRead(float[] data, int channels)
 		{
+			lock (audioLock)
 			if (bIsSourceReady == true )
 			{
 				if (tbSource != null)
@@ -200,14 +203,16 @@ namespace LanroTix
 
 		/// <summary>
 		/// The native source is freed only if init succeeded, which matches the flag check
-		/// everywhere else.
+		/// everywhere else. The flag is then cleared so later audio blocks skip the freed source.
 		/// </summary>
 		public void OnDestroy()
 		{
+			lock (audioLock)
 			if (bIsSourceReady == true )
 			{
 				if (tbSource != null)
 				{
+					bIsSourceReady = false;
 					tbSource.destroy();
 				}
 			}
@@ -368,9 +373,9 @@ namespace LanroTix
 			{ 
 				_erRoomObject = value;
 				
-				// Setting null keeps the previous room id and sends nothing, so the last assigned
-				// room stays in effect.
-				if (_erRoomObject != null)
+				// Setting null, or an object with no room, keeps the previous room id and sends
+				// nothing, so the last assigned room stays in effect.
+				if (_erRoomObject != null && _erRoomObject.GetComponent<MIVEFEN_RoomProperties>() != null)
 				{
 					_roomObjectId = _erRoomObject.GetComponent<MIVEFEN_RoomProperties>().GetInstanceID();
 					

@@ -158,9 +158,8 @@ namespace LanroTix
                                                               +"utmcmd"     +"%3D"+ "(none)";
                 flag +=WWW.EscapeURL(";");
                 
-                // There is no separator between time and "2", so a time of 100 gives "…100"
-                // followed by "2.2.2." and then the campaign flags.
-                string utmz_rnd =utma_domain_hash + "." + time+"2.2.2." + flag;
+                // A time of 100 gives "….100.2.2.2." and then the campaign flags.
+                string utmz_rnd =utma_domain_hash + "." + time+".2.2.2." + flag;
                 
                 // An empty page name falls back to the loaded scene name.
                 if(page.Length == 0) { page = Application.loadedLevelName; }
@@ -223,8 +222,8 @@ namespace LanroTix
             {
               // Local time is used, so the result is offset from UTC by the time zone.
               System.DateTime universityDate = System.DateTime.Now;
-              // Parsing this date depends on the current culture.
-              System.DateTime epochDate = System.Convert.ToDateTime("1/1/1970 0:00:00 AM");
+              // Parsed in the invariant culture, so the epoch is the same under every locale.
+              System.DateTime epochDate = System.Convert.ToDateTime("1/1/1970 0:00:00 AM", System.Globalization.CultureInfo.InvariantCulture);
               System.TimeSpan epochTime = universityDate.Subtract(epochDate);
               // Whole seconds only, and any fraction is dropped.
               long late1 = (((epochTime.Days * 24 + epochTime.Hours) * 60 + epochTime.Minutes) * 60 + epochTime.Seconds);

@@ -31,6 +31,8 @@ namespace LanroTix
         MIVEFENPannerType _roomPannerType;
         private MIVEFENAttenMode _attenMode;
         private float _customRolloffGain = 1;
+        // Held by the audio callback and by OnDestroy, so the native source is never freed mid-block.
+        private readonly object audioLock = new object();
 
         void Awake()
         {
@@ -101,6 +103,7 @@ namespace LanroTix
         /// </summary>
         void OnAudioFilterRead(float[] data, int channels)
         {
+         lock (audioLock)
          if (bIsSourceReady && tbSource != null)
             {
                 if (channels == 2)
@@ -118,6 +121,7 @@ namespace LanroTix
         {
             // Called if a MIVEFEN_Source script was removed while the game was still running, or the object was destroyed
             // We need to destroy this objects 3Dception source, to remove it from the renderer queue
+            lock (audioLock)
             if (bIsSourceReady && tbSource != null)
             {
                 // The flag is cleared before destroy so later calls here skip the native source.
@@ -239,6 +243,9 @@ namespace LanroTix
                     // The RoomProperties component on this object or a child supplies the room id.
                     // It is cached so Awake can reassign it.
                     MIVEFEN_RoomProperties roomPropScript = _erRoomObject.GetComponentInChildren<MIVEFEN_RoomProperties>();
+                    // An object with no room leaves the id and the assignment as they were.
+                    if (roomPropScript == null)
+                        return;
                     _roomObjectId = roomPropScript.GetInstanceID();
                     if (bIsSourceReady && tbSource != null)
                         tbSource.assignRoom(_roomObjectId);

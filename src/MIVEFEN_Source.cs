@@ -150,6 +150,12 @@ namespace LanroTix
                     audioSource.bypassReverbZones = maxDistanceCheck;
                 }
             }
+            else if (maxDistanceCheck)
+            {
+                // The distance rule no longer applies: release its bypass to the reverb setting.
+                maxDistanceCheck = false;
+                audioSource.bypassReverbZones = !_reverbToggle;
+            }
         }
 
         void OnDisable()
@@ -373,7 +379,7 @@ namespace LanroTix
         {
             get
             {
-                return audioSource.time; // Time needed for nested source timing
+                return audioSource != null ? audioSource.time : 0.0f; // Time needed for nested source timing
             }
             set
             {
@@ -386,7 +392,7 @@ namespace LanroTix
         {
             get
             {
-                return audioSource.timeSamples; // Time needed for nested source timing
+                return audioSource != null ? audioSource.timeSamples : 0; // Time needed for nested source timing
             }
             set
             {
@@ -397,7 +403,7 @@ namespace LanroTix
 
         public bool isPlaying
         {
-            get { return audioSource.isPlaying; }
+            get { return audioSource != null && audioSource.isPlaying; }
         }
 
         public void PlayOneShot(AudioClip clip)
