@@ -44,26 +44,22 @@ namespace LanroTix
             {
                 if( Application.isEditor )
                 {
-                    string start = Application.platform.ToString();
-                    string finish = SystemInfo.operatingSystem.ToString();
-                    string unityVer = Application.unityVersion.ToString();
-                    string use = "NA";
-
-                    // The "NA" default is always overwritten, so "pro" is always reported.
-                    use = "pro";
+                    string platform = Application.platform.ToString();
+                    string operatingSystem = SystemInfo.operatingSystem;
+                    string unityVer = Application.unityVersion;
                     
                     // Spaces are replaced so the values stay single tokens in the event fields.
-                    start = start.Replace( " ", "_" );
-                    finish = finish.Replace( " ", "_" );
+                    platform = platform.Replace( " ", "_" );
+                    operatingSystem = operatingSystem.Replace( " ", "_" );
                     unityVer = unityVer.Replace( " ", "_" );
                     
                     Analytics.Settings( "UA-XXXXXXXX-X", "http://www.audio-vendor.example" );
                     
-                    Analytics.LogEvent( "3dception_Rel", VERSION, finish, start, 0 );
+                    Analytics.LogEvent( "3dception_Rel", VERSION, operatingSystem, platform, 0 );
                     // Source count is read in Start, so only sources registered by then are
                     // counted.
                     Analytics.LogEvent( "3dception_Rel", VERSION, "Unity_" + unityVer, "NoOfSources_" + TBSource.getNumberOfSources().ToString(), 0 );
-                    Analytics.LogEvent( "3dception_Rel", VERSION, "Unity_" + unityVer, use, 0 );
+                    Analytics.LogEvent( "3dception_Rel", VERSION, "Unity_" + unityVer, "pro", 0 );
                 }
             }
         }
@@ -211,23 +207,19 @@ namespace LanroTix
                     list.Add(key + "=" + requestParams[key]);
                 }
                 
-                {
-                    // Creating the WWW object starts the request; no response is read.
-                    WWW www = new WWW("http://www.google-analytics.com/__utm.gif?" + string.Join("&", (string[])list.ToArray(typeof(string))));
-                    
-                }
+                // Creating the WWW object starts the request; no response is read.
+                new WWW("http://www.google-analytics.com/__utm.gif?" + string.Join("&", (string[])list.ToArray(typeof(string))));
             }
             
             static long GetEpochTime() 
             {
               // Local time is used, so the result is offset from UTC by the time zone.
-              System.DateTime universityDate = System.DateTime.Now;
+              System.DateTime now = System.DateTime.Now;
               // Parsed in the invariant culture, so the epoch is the same under every locale.
               System.DateTime epochDate = System.Convert.ToDateTime("1/1/1970 0:00:00 AM", System.Globalization.CultureInfo.InvariantCulture);
-              System.TimeSpan epochTime = universityDate.Subtract(epochDate);
+              System.TimeSpan epochTime = now.Subtract(epochDate);
               // Whole seconds only, and any fraction is dropped.
-              long late1 = (((epochTime.Days * 24 + epochTime.Hours) * 60 + epochTime.Minutes) * 60 + epochTime.Seconds);
-              return late1;
+              return (((epochTime.Days * 24 + epochTime.Hours) * 60 + epochTime.Minutes) * 60 + epochTime.Seconds);
             }
         }
         
@@ -238,7 +230,7 @@ namespace LanroTix
         public static string VERSION { get { return "1.1.2"; } set { _houston = value; } }
         public static Vector3 position { get { return _position; } }
         public static Vector3 euler { get { return _euler; } }
-        public static string licenseType { get { string returnString = string.Empty; returnString = "Pro"; return returnString; } }
+        public static string licenseType { get { return "Pro"; } }
         
         private static string  _houston;
         private static Vector3 _position;
