@@ -509,7 +509,7 @@ namespace LanroTix
 
         static public string VERSION
         {
-            get { return "1.1.2"; }
+            get { return MIVEFEN_CONSTANTS.VERSION_NUMBER; }
         }
         #endregion
     }

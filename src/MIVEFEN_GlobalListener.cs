@@ -227,7 +227,7 @@ namespace LanroTix
         /// The setter does not change the version; it stores into _houston, the value the editor
         /// gate compares.
         /// </summary>
-        public static string VERSION { get { return "1.1.2"; } set { _houston = value; } }
+        public static string VERSION { get { return MIVEFEN_CONSTANTS.VERSION_NUMBER; } set { _houston = value; } }
         public static Vector3 position { get { return _position; } }
         public static Vector3 euler { get { return _euler; } }
         public static string licenseType { get { return "Pro"; } }

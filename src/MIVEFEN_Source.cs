@@ -464,7 +464,7 @@ namespace LanroTix
             get { return (_channelSelect == MIVEFENChannel.StereoMixdown) ? 2 : (int)_channelSelect; }
             set
             {
-                _channelSelect = (MIVEFENChannel)((value == 2) ? 100 : value);
+                _channelSelect = (value == 2) ? MIVEFENChannel.StereoMixdown : (MIVEFENChannel)value;
                 if (mivefen_ins != null)
                     mivefen_ins.selectChannel = _channelSelect;
             }
@@ -536,7 +536,7 @@ namespace LanroTix
         /// </summary>
         public static string VERSION
         {
-            get { return "1.1.2"; }
+            get { return MIVEFEN_CONSTANTS.VERSION_NUMBER; }
             set { MIVEFEN_Ins.VERSION = value; }
         }
     }
