@@ -71,8 +71,8 @@ namespace LanroTix
             Obj_WX = new GameObject();
             Obj_YZ = new GameObject();
 
-            Obj_WX.name = ("Obj_WX");
-            Obj_YZ.name = ("Obj_YZ");
+            Obj_WX.name = "Obj_WX";
+            Obj_YZ.name = "Obj_YZ";
 
             // The children are hidden from the hierarchy and parented here, so they are destroyed
             // along with this object.

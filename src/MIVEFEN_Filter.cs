@@ -82,7 +82,7 @@ namespace LanroTix
 			audioSource.rolloffMode = AudioRolloffMode.Custom;
 			// A very large max distance keeps Unity's custom curve from cutting the sound off, so
 			// only the engine's rolloff shapes the volume.
-			audioSource.maxDistance = 100000; ;
+			audioSource.maxDistance = 100000;
 
 			if (!MIVEFEN_GlobalListener.isEnabled)
 			{

@@ -21,10 +21,8 @@ namespace LanroTix
         private int _roomObjectId = 0;
         private bool _dopplerToggle = false;
         private bool _autoDetectRoom = false;
-        private static int _numOfSources;
         private static string _houston;
 
-        Vector3 sourcePosition;
         MIVEFENChannel _channelSelect;
         int _status;
         MIVEFENPannerType _sourcePannerType;
@@ -38,7 +36,7 @@ namespace LanroTix
         {
             //Check if the global listener script exists
             if (!MIVEFEN_GlobalListener.isEnabled)
-                Debug.LogWarning("3Dception: MIVEFEN_GlobalListener is not setup or inactive. Have you added it to the main camera and setup the script execution order?"); ;
+                Debug.LogWarning("3Dception: MIVEFEN_GlobalListener is not setup or inactive. Have you added it to the main camera and setup the script execution order?");
 
             // On failure bIsSourceReady stays false, position updates are skipped and
             // OnAudioFilterRead leaves the audio untouched.
@@ -103,8 +101,8 @@ namespace LanroTix
         /// </summary>
         void OnAudioFilterRead(float[] data, int channels)
         {
-         lock (audioLock)
-         if (bIsSourceReady && tbSource != null)
+            lock (audioLock)
+            if (bIsSourceReady && tbSource != null)
             {
                 if (channels == 2)
                 {
