@@ -328,8 +328,8 @@ namespace LanroTix
 			public void processStereoAudio(float[] fStereoInput,
 												float[] fStereoOutput,
 												uint uLength,
-												MIVEFENChannel uChannelSelect) {
-				TBSource_processStereoAudio_(rawPtr, fStereoInput, fStereoOutput, uLength, uChannelSelect);
+												MIVEFENChannel eChannelSelect) {
+				TBSource_processStereoAudio_(rawPtr, fStereoInput, fStereoOutput, uLength, eChannelSelect);
 			}
 
 			/// <summary>
@@ -341,14 +341,14 @@ namespace LanroTix
 																	float[] pfStereoInput,
 																	float[] pfStereoOutput,
 																	uint uLength,
-																	MIVEFENChannel uChannelSelect);
+																	MIVEFENChannel eChannelSelect);
 
 			public void processNChannel(float[] pfInput,
 											  float[] pfOutput,
 											  uint uLength,
 											  uint uNumOfChannels,
-											  MIVEFENChannel uChannelSelect) {
-				TBSource_processNChannel_(rawPtr, pfInput, pfOutput, uLength, uNumOfChannels, uChannelSelect);
+											  MIVEFENChannel eChannelSelect) {
+				TBSource_processNChannel_(rawPtr, pfInput, pfOutput, uLength, uNumOfChannels, eChannelSelect);
 			}
 
 			[DllImport(DLL_NAME, EntryPoint = "TBSource_processNChannel")]
@@ -357,7 +357,7 @@ namespace LanroTix
 																 float[] pfOutput,
 																 uint uLength,
 																 uint uNumOfChannels,
-																 MIVEFENChannel uChannelSelect);
+																 MIVEFENChannel eChannelSelect);
 
 			public void setRolloffParams(float fMinDist, float fMaxDist, float fFactor, int bMaxMute) {
 				TBSource_setRolloffParams_(rawPtr, fMinDist, fMaxDist, fFactor, bMaxMute);
@@ -508,8 +508,8 @@ namespace LanroTix
 			public void processStereoAudio(float[] fStereoInput,
 											float[] fStereoOutput,
 											uint uLength,
-											MIVEFENChannel uChannelSelect) {
-				TBSource_processStereoAudio(rawPtr, fStereoInput, fStereoOutput, uLength, uChannelSelect);
+											MIVEFENChannel eChannelSelect) {
+				TBSource_processStereoAudio(rawPtr, fStereoInput, fStereoOutput, uLength, eChannelSelect);
 			}
 
 			[DllImport(DLL_NAME)]
@@ -517,14 +517,14 @@ namespace LanroTix
 																	float[] pfStereoInput,
 																	float[] pfStereoOutput,
 																	uint uLength,
-																	MIVEFENChannel uChannelSelect);
+																	MIVEFENChannel eChannelSelect);
 
 			public void processNChannel(float[] pfInput,
 											float[] pfOutput,
 											uint uLength,
 											uint uNumOfChannels,
-											MIVEFENChannel uChannelSelect) {
-				TBSource_processNChannel(rawPtr, pfInput, pfOutput, uLength, uNumOfChannels, uChannelSelect);
+											MIVEFENChannel eChannelSelect) {
+				TBSource_processNChannel(rawPtr, pfInput, pfOutput, uLength, uNumOfChannels, eChannelSelect);
 			}
 
 			[DllImport(DLL_NAME)]
@@ -533,7 +533,7 @@ namespace LanroTix
 																 float[] pfOutput,
 																 uint uLength,
 																 uint uNumOfChannels,
-																 MIVEFENChannel uChannelSelect);
+																 MIVEFENChannel eChannelSelect);
 
 			public void setRolloffParams(float fMinDist, float fMaxDist, float fFactor, int bMaxMute) {
 				TBSource_setRolloffParams(rawPtr, fMinDist, fMaxDist, fFactor, bMaxMute);
