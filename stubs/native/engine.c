@@ -68,15 +68,14 @@ int TBEngine_getVersionDate(void)
 /* FNV-1a of the version and date, in one buffer that the library keeps and the caller only reads. */
 char *TBEngine_getVersionHash(void)
 {
-    static char *kept;
-    char text[32], hash[9];
-    if (kept) return kept;
+    static char hash[9];
+    char text[32];
     unsigned h = 2166136261u;
     snprintf(text, sizeof text, "%d.%d.%d-%d", TBEngine_getVersionMajor(), TBEngine_getVersionMinor(),
              TBEngine_getVersionPatch(), TBEngine_getVersionDate());
     for (char *c = text; *c; c++) h = (h ^ (unsigned char)*c) * 16777619u;
     snprintf(hash, sizeof hash, "%08x", h);
-    return kept = strdup(hash);
+    return hash;
 }
 
 /* Sources */
