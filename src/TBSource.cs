@@ -31,16 +31,14 @@ namespace LanroTix
 		/// exception here.
 		/// </summary>
 		public TBErrorCode init() {
-			TBErrorCode eError;
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				eError = tbSource_iOS.init();
+				return tbSource_iOS.init();
 			}
 			else
 			{
-				eError = tbSource_others.init();
+				return tbSource_others.init();
 			}
-			return eError;
 		}
 
 		/// <summary>
@@ -171,16 +169,14 @@ namespace LanroTix
 		/// reports the count held by the native engine.
 		/// </summary>
 		public static int getNumberOfSources() {
-			int numSources;
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				numSources = _TBSource_I_.getNumberOfSources();
+				return _TBSource_I_.getNumberOfSources();
 			}
 			else
 			{
-				numSources = _TBSource_O_.getNumberOfSources();
+				return _TBSource_O_.getNumberOfSources();
 			}
-			return numSources;
 		}
 
 		public void toggleAutoDetectRoom(bool bToggle){
@@ -262,30 +258,25 @@ namespace LanroTix
 		/// auto-detected room.
 		/// </summary>
 		public int getAssignedRoomId() {
-			int assignedRoomId;
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				assignedRoomId = tbSource_iOS.getAssignedRoomId();
+				return tbSource_iOS.getAssignedRoomId();
 			}
 			else
 			{
-				assignedRoomId = tbSource_others.getAssignedRoomId();
+				return tbSource_others.getAssignedRoomId();
 			}
-			
-			return assignedRoomId;
 		}
 
 		public int getAutoDetectRoomId() {
-			int autoDetectRoomId;
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				autoDetectRoomId = tbSource_iOS.getAutoDetectRoomId();
+				return tbSource_iOS.getAutoDetectRoomId();
 			}
 			else
 			{
-				autoDetectRoomId = tbSource_others.getAutoDetectRoomId();
+				return tbSource_others.getAutoDetectRoomId();
 			}
-			return autoDetectRoomId;
 		}
 
 		private _TBSource_O_ tbSource_others;
